@@ -1,0 +1,5 @@
+public enum PickUpType
+{
+    Coin,
+    Health
+}
