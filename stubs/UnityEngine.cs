@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using Quaternion = System.Numerics.Quaternion;
@@ -163,6 +164,11 @@ namespace UnityEngine
                 }
             }
             return default(T);
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return components.OfType<T>().ToArray();
         }
 
         /// <summary>Active objects only.</summary>
