@@ -41,14 +41,8 @@ namespace UnityEngine.SceneManagement
             active = name;
             int first = Engine.objects.Count;
             Engine.loading = true;
-            try
-            {
-                builders[name]();
-            }
-            finally
-            {
-                Engine.loading = false;
-            }
+            builders[name]();
+            Engine.loading = false;
             foreach (GameObject go in Engine.objects.GetRange(first, Engine.objects.Count - first))
             {
                 if (go.transform.parent == null)
