@@ -44,6 +44,19 @@ public class SaveTests : EngineTest
         return new GameObject("GameManager").AddComponent<GameManager>();
     }
 
+    /// <summary>A launch that then earns progress away from every first-launch value and saves it.</summary>
+    static GameManager LaunchAndSaveProgress()
+    {
+        GameManager gm = Launch();
+        gm.coinAmmount = 420;
+        gm.bestScore = 17;
+        gm.skinUnlocked[3] = true;
+        gm.selectedSkin = 3;
+        gm.isMusicOn = false;
+        gm.Save();
+        return gm;
+    }
+
     static void AssertFirstLaunchValues(GameManager gm)
     {
         Assert.Equal(1000, gm.coinAmmount);
@@ -64,15 +77,9 @@ public class SaveTests : EngineTest
     [Fact]
     public void LaterLaunchReadsBackWhatSaveWrote()
     {
-        GameManager gm = Launch();
-        gm.coinAmmount = 420;
-        gm.bestScore = 17;
-        gm.skinUnlocked[3] = true;
-        gm.selectedSkin = 3;
-        gm.isMusicOn = false;
-        gm.Save();
+        LaunchAndSaveProgress();
 
-        gm = Launch();
+        GameManager gm = Launch();
 
         Assert.Equal(420, gm.coinAmmount);
         Assert.Equal(17, gm.bestScore);
@@ -99,12 +106,7 @@ public class SaveTests : EngineTest
     [Fact]
     public void ResetGameManagerRestoresAndWritesFirstLaunchValues()
     {
-        GameManager gm = Launch();
-        gm.coinAmmount = 3;
-        gm.bestScore = 99;
-        gm.skinUnlocked[2] = true;
-        gm.selectedSkin = 2;
-        gm.Save();
+        GameManager gm = LaunchAndSaveProgress();
 
         gm.ResetGameManager();
         AssertFirstLaunchValues(gm);
