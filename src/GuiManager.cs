@@ -145,10 +145,14 @@ public class GuiManager : MonoBehaviour
             }
         }
 
-        // The button is only ever disabled here, and only while no rewarded ad is ready.
+        // The button is enabled while a rewarded ad is ready and disabled while none is.
         if (!AdsScript.advertise.IsRewardReady())
         {
             rewardBtn.interactable = false;
+        }
+        else
+        {
+            rewardBtn.interactable = true;
         }
     }
 

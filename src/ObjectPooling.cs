@@ -57,9 +57,8 @@ public class ObjectPooling : MonoBehaviour
 
         foreach (ObjectPoolItems item in itemsToPool)
         {
-            // Growth matches the prefab's own name, not item.name. If the two differ, the pool
-            // never expands.
-            if (item.poolObject.name == name)
+            // Growth matches item.name, the name that every clone is given.
+            if (item.name == name)
             {
                 if (item.shouldExpland)
                 {

@@ -22,14 +22,17 @@ public class RotateCars : MonoBehaviour
     }
 
     /// <summary>
-    /// Appends every child of this object to cars. Entries already in the list stay, so a repeated
-    /// call adds each child again.
+    /// Appends every child of this object that is not already in cars, so a repeated call or a
+    /// list filled in the inspector adds no car twice.
     /// </summary>
     public void StartRotating()
     {
         for (int i = 0; i < gameObject.transform.childCount; i++)
         {
-            cars.Add(gameObject.transform.GetChild(i).gameObject);
+            if (!cars.Contains(gameObject.transform.GetChild(i).gameObject))
+            {
+                cars.Add(gameObject.transform.GetChild(i).gameObject);
+            }
         }
 
         rotate = true;

@@ -1,13 +1,16 @@
-// Stand-in for the rewarded-ad service. There is no ad network here, so no ad is ever ready.
+// Stand-in for the rewarded-ad service. There is no ad network here, so no ad is ready unless a
+// test sets rewardReady.
 using UnityEngine;
 
 public class AdsScript
 {
     public static AdsScript advertise = new AdsScript();
 
+    public bool rewardReady;
+
     public bool IsRewardReady()
     {
-        return false;
+        return rewardReady;
     }
 
     public void ShowReward()

@@ -175,6 +175,10 @@ public class JobTests : EngineTest
         Assert.Equal(1000, Game.coinAmmount);
         Assert.True(Game.canShowAds);
         Assert.False(Find("RewardButton").GetComponent<Button>().interactable);
+        AdsScript.advertise.rewardReady = true;
+        Run("wait 0.1");
+        AdsScript.advertise.rewardReady = false;
+        Assert.True(Find("RewardButton").GetComponent<Button>().interactable);
         Assert.Contains("Opening URL: https://play.google.com/store/apps/details?id=com.example.carchase", output);
     }
 
@@ -280,6 +284,7 @@ public class JobTests : EngineTest
     public void PoolReusesGrowsAndRunsOut()
     {
         ObjectPooling pool = ObjectPooling.instance;
+        pool.itemsToPool[0].poolObject.name = "CoinPrefab";
         Assert.Same(pool.GetPooledObject("Coin"), pool.GetPooledObject("Coin"));
 
         for (int i = 0; i < 4; i++)
